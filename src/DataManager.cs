@@ -366,7 +366,18 @@ public class DataManager : MonoBehaviour
 
     public void UnequipItem(int itemNumber)
     {
-        
+        // The last equipped button of this item is removed and goes back to the owned count;
+        // with none equipped nothing changes.
+        for(int i = itemEquipped.Count - 1; i >= 0; i--)
+        {
+            if(itemEquipped[i].GetComponent<ItemEffectControl>().itemNumber == itemNumber)
+            {
+                Destroy(itemEquipped[i].gameObject);
+                itemEquipped.RemoveAt(i);
+                itemPossessedQty[itemNumber] += 1;
+                return;
+            }
+        }
     }
 
 

@@ -433,7 +433,23 @@ public class ProposalControl : MonoBehaviour
         }
         else if (GeneralManager.gManager.currGS == GeneralManager.GameStatus.GameplayHC)       
         {
+            DataManager.dManager.UpdateFinalResultPanelText();
+            GameplayControl.gpControl.finalResultPanel.SetActive(true);
+            DataManager.dManager.frTotalScoreText.gameObject.SetActive(false);
+            DataManager.dManager.frTotalHeightText.gameObject.SetActive(true);
 
+            // The height ranking runs lowest first, so a total height lower than entry 2 takes its
+            // place.
+            if (DataManager.dManager.totalHeight < DataManager.dManager.hcRankingEntry[2].height)
+            {
+                DataManager.dManager.hcRankingEntry[2].height = DataManager.dManager.totalHeight;
+                DataManager.dManager.hcRankingEntry[2].name = "{NoName}";
+                GameplayControl.gpControl.frNameInputField.gameObject.SetActive(true);
+            }
+            else
+            {
+                GameplayControl.gpControl.frNameInputField.gameObject.SetActive(false);
+            }
         }
 
         // Saves in every mode, including when no branch above ran.
