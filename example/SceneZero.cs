@@ -39,6 +39,7 @@ public static class SceneZero
 
         // The pit: a floor whose top is at height 0 and two walls, moved by its transition.
         GameObject pit = Make("Pit", managers);
+        pit.AddComponent<SpriteRenderer>();
         gc.pitGt = pit.AddComponent<GeneralTransition>();
         Box(Make("Floor", pit), new Vector3(0f, -1f, 0f), new Vector2(20f, 2f));
         Box(Make("Left Wall", pit), new Vector3(-9.5f, 30f, 0f), new Vector2(1f, 80f));
@@ -99,19 +100,19 @@ public static class SceneZero
         var mixer = new AudioMixer { name = "Mixer" };
         ac.amGroupMusic = new AudioMixerGroup { name = "Music", audioMixer = mixer };
         ac.amGroupSFX = new AudioMixerGroup { name = "SFX", audioMixer = mixer };
-        ac.bgmIntro = new[] { Clip("bgm intro", 2f) };
-        ac.bgm = new[] { Clip("bgm loop A", 8f), Clip("bgm loop B", 8f) };
-        ac.satfRise = Clip("satf rise", 0.5f);
-        ac.satfDrop = Clip("satf drop", 0.5f);
-        ac.fundIn = Clip("fund in", 0.5f);
-        ac.fundOut = Clip("fund out", 0.5f);
-        ac.matchConnect = Enumerable.Range(1, 8).Select(i => Clip("connect " + i, 0.3f)).ToArray();
-        ac.matchCancel = Clip("match cancel", 0.3f);
-        ac.vanish_Type01 = Clip("vanish type 01", 0.5f);
-        ac.vanish_Type11 = Clip("vanish type 11", 0.5f);
-        ac.shrink_Type11 = Clip("shrink type 11", 0.5f);
-        ac.shrink_Type12 = Clip("shrink type 12", 0.5f);
-        ac.explode_Type13 = Clip("explode type 13", 0.5f);
+        ac.bgmIntro = new[] { Clip("bgm_intro", 2f) };
+        ac.bgm = new[] { Clip("bgm_loop_A", 8f), Clip("bgm_loop_B", 8f) };
+        ac.satfRise = Clip("satf_rise", 0.5f);
+        ac.satfDrop = Clip("satf_drop", 0.5f);
+        ac.fundIn = Clip("fund_in", 0.5f);
+        ac.fundOut = Clip("fund_out", 0.5f);
+        ac.matchConnect = Enumerable.Range(1, 8).Select(i => Clip("connect_" + i, 0.3f)).ToArray();
+        ac.matchCancel = Clip("match_cancel", 0.3f);
+        ac.vanish_Type01 = Clip("vanish_type_01", 0.5f);
+        ac.vanish_Type11 = Clip("vanish_type_11", 0.5f);
+        ac.shrink_Type11 = Clip("shrink_type_11", 0.5f);
+        ac.shrink_Type12 = Clip("shrink_type_12", 0.5f);
+        ac.explode_Type13 = Clip("explode_type_13", 0.5f);
 
         // Gameplay prefabs
         gc.matchablePrefab_1 = new[] { Shape(1, new Color(1f, 0.3f, 0.3f)) };
@@ -151,8 +152,8 @@ public static class SceneZero
         voice.AddComponent<AudioSource>();
         voice.AddComponent<AudioTranslation>().items = new[]
         {
-            new AudioTranslation.Translatable { translatable = Clip("welcome en-US", 1f), language = "en-US" },
-            new AudioTranslation.Translatable { translatable = Clip("welcome es-AR", 1f), language = "es-AR" },
+            new AudioTranslation.Translatable { translatable = Clip("welcome_en-US", 1f), language = "en-US" },
+            new AudioTranslation.Translatable { translatable = Clip("welcome_es-AR", 1f), language = "es-AR" },
         };
     }
 
@@ -236,6 +237,7 @@ public static class SceneZero
         GameObject item = Prefab("Item Button");
         item.AddComponent<Button>();
         item.AddComponent<ItemEffectControl>();
+        Label("Text", item).text = "Shake";
         return item;
     }
 

@@ -39,7 +39,7 @@ namespace UnityEngine
         public const float screenWidth = 1920f, screenHeight = 1080f;
         public float orthographicSize = 5f;
 
-        public static Camera main => Object.FindObjectOfType<Camera>();
+        public static Camera main => System.Array.Find(Object.FindObjectsOfType<Camera>(), c => c.enabled);
 
         float UnitsPerPixel => 2f * orthographicSize / screenHeight;
 
