@@ -69,10 +69,12 @@ namespace UnityEngine
     {
         const float gravity = 9.81f;
         const int iterations = 10;
-        const float pushPart = 0.5f;
+        const float pushPart = 0.2f;
         const float slop = 0.01f;
-        const float friction = 0.8f;
+        const float margin = 0.02f;
+        const float friction = 0.4f;
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static readonly Dictionary<(int, int), (float press, float slide)> impulses = new Dictionary<(int, int), (float, float)>();
 
         internal struct Shape
         {
@@ -96,48 +98,65 @@ namespace UnityEngine
 
         static List<Collider2D> Colliders() => Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
 
-        internal static void Reset() => touching.Clear();
+        internal static void Reset()
+        {
+            touching.Clear();
+            impulses.Clear();
+        }
 
-        /// <summary>One frame: gravity; contacts take the speed into them (and part of the sliding)
-        /// away; bodies move; then overlaps are pushed apart by part of their depth; then trigger
-        /// messages. Nothing moves while timeScale is 0.</summary>
+        /// <summary>One frame: gravity; contacts (and those about to touch) take the speed into them
+        /// and, within friction, the sliding away; bodies move; overlaps are pushed apart by part of
+        /// their depth; then trigger messages. Nothing moves while timeScale is 0.</summary>
         internal static void Step()
         {
             float dt = Time.deltaTime;
+            if (dt <= 0f) return;
             var colliders = Colliders().Select(c => (c, rb: c.attachedRigidbody)).ToList();
             var solid = colliders.Where(x => !x.c.isTrigger).ToList();
-            var contacts = new List<(Rigidbody2D a, Rigidbody2D b, Vector2 normal)>();
-            ForEachOverlap(solid, Shapes(solid), (i, j, normal, depth) => contacts.Add((solid[i].rb, solid[j].rb, normal)));
+            var contacts = new List<(Rigidbody2D a, Rigidbody2D b, Vector2 normal, float depth, (int, int) key)>();
+            ForEachOverlap(solid, Shapes(solid), (i, j, normal, depth) => contacts.Add((solid[i].rb, solid[j].rb, normal, depth, (solid[i].c.id, solid[j].c.id))), margin);
 
             Rigidbody2D[] bodies = Object.FindObjectsOfType<Rigidbody2D>();
             foreach (Rigidbody2D rb in bodies)
                 rb.velocity.y -= gravity * rb.gravityScale * dt;
-            for (int it = 0; it < iterations; it++)
-                foreach (var (a, b, normal) in contacts)
+            // Impulses summed per contact: never pulling, the sliding one within friction of it.
+            // Each contact starts from its impulses of the frame before (warm start).
+            var pressing = new float[contacts.Count];
+            var sliding = new float[contacts.Count];
+            for (int k = 0; k < contacts.Count; k++)
+                if (impulses.TryGetValue(contacts[k].key, out var last))
                 {
-                    float share = a != null && b != null ? 0.5f : 1f;
-                    Vector2 relative = (a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero);
-                    float into = Vector2.Dot(relative, normal);
-                    if (into >= 0f) continue;
-                    Vector2 along = relative - normal * into;
-                    float sliding = along.magnitude;
-                    Vector2 change = normal * (-into * share);
-                    if (sliding > 0f) change -= along * (Math.Min(sliding, -into * friction) / sliding * share);
-                    if (a != null) a.velocity += change;
-                    if (b != null) b.velocity -= change;
+                    (pressing[k], sliding[k]) = last;
+                    Vector2 n = contacts[k].normal;
+                    Apply(contacts[k].a, contacts[k].b, n * last.press + new Vector2(-n.y, n.x) * last.slide);
                 }
+            for (int it = 0; it < iterations; it++)
+                for (int k = 0; k < contacts.Count; k++)
+                {
+                    var (a, b, normal, depth, _) = contacts[k];
+                    float share = a != null && b != null ? 0.5f : 1f;
+                    var tangent = new Vector2(-normal.y, normal.x);
+                    float press = Math.Max(pressing[k] + (Math.Min(depth, 0f) / dt - Vector2.Dot(Relative(a, b), normal)) * share, 0f);
+                    Apply(a, b, normal * (press - pressing[k]));
+                    pressing[k] = press;
+                    float limit = press * friction;
+                    float slide = Mathf.Clamp(sliding[k] - Vector2.Dot(Relative(a, b), tangent) * share, -limit, limit);
+                    Apply(a, b, tangent * (slide - sliding[k]));
+                    sliding[k] = slide;
+                }
+            impulses.Clear();
+            for (int k = 0; k < contacts.Count; k++) impulses[contacts[k].key] = (pressing[k], sliding[k]);
             foreach (Rigidbody2D rb in bodies)
                 rb.transform.position += (Vector3)(rb.velocity * dt);
 
             Shape[] shapes = Shapes(solid);
             int[][] sameBody = solid.Select(x => Enumerable.Range(0, solid.Count).Where(k => x.rb != null && solid[k].rb == x.rb).ToArray()).ToArray();
-            for (int it = 0; it < iterations && dt > 0f; it++)
-                ForEachOverlap(solid, shapes, (i, j, normal, depth) =>
-                {
-                    float part = Math.Max(depth - slop, 0f) * pushPart * (solid[i].rb != null && solid[j].rb != null ? 0.5f : 1f);
-                    Move(i, normal * part, solid, shapes, sameBody);
-                    Move(j, normal * -part, solid, shapes, sameBody);
-                });
+            ForEachOverlap(solid, shapes, (i, j, normal, depth) =>
+            {
+                float part = Math.Max(depth - slop, 0f) * pushPart * (solid[i].rb != null && solid[j].rb != null ? 0.5f : 1f);
+                Move(i, normal * part, solid, shapes, sameBody);
+                Move(j, normal * -part, solid, shapes, sameBody);
+            });
 
             var now = new HashSet<(Collider2D, Collider2D)>();
             ForEachOverlap(colliders, Shapes(colliders), (i, j, normal, depth) =>
@@ -154,6 +173,15 @@ namespace UnityEngine
             foreach (var pair in now.Where(p => touching.Add(p)).ToList()) Message("OnTriggerEnter2D", pair);
         }
 
+        static Vector2 Relative(Rigidbody2D a, Rigidbody2D b) =>
+            (a != null ? a.velocity : Vector2.zero) - (b != null ? b.velocity : Vector2.zero);
+
+        static void Apply(Rigidbody2D a, Rigidbody2D b, Vector2 impulse)
+        {
+            if (a != null) a.velocity += impulse;
+            if (b != null) b.velocity -= impulse;
+        }
+
         static Shape[] Shapes(List<(Collider2D c, Rigidbody2D rb)> colliders) => colliders.Select(x => x.c.Shape()).ToArray();
 
         static void Message(string message, (Collider2D a, Collider2D b) pair)
@@ -164,17 +192,17 @@ namespace UnityEngine
 
         /// <summary>Calls back for each overlapping pair of shapes of different bodies, one of them
         /// dynamic; the pairs are swept along x.</summary>
-        static void ForEachOverlap(List<(Collider2D c, Rigidbody2D rb)> colliders, Shape[] shapes, Action<int, int, Vector2, float> overlap)
+        static void ForEachOverlap(List<(Collider2D c, Rigidbody2D rb)> colliders, Shape[] shapes, Action<int, int, Vector2, float> overlap, float margin = 0f)
         {
             int[] order = Enumerable.Range(0, shapes.Length).OrderBy(i => Left(shapes[i])).ToArray();
             for (int a = 0; a < order.Length; a++)
             {
                 int i = order[a];
                 float right = shapes[i].centre.x + Reach(shapes[i]);
-                for (int b = a + 1; b < order.Length && Left(shapes[order[b]]) <= right; b++)
+                for (int b = a + 1; b < order.Length && Left(shapes[order[b]]) <= right + margin; b++)
                 {
                     int j = order[b];
-                    if (colliders[i].rb != colliders[j].rb && Overlap(shapes[i], shapes[j], out Vector2 normal, out float depth))
+                    if (colliders[i].rb != colliders[j].rb && Overlap(shapes[i], shapes[j], out Vector2 normal, out float depth, margin))
                         overlap(i, j, normal, depth);
                 }
             }
@@ -191,11 +219,11 @@ namespace UnityEngine
         }
 
         /// <summary>Whether two shapes overlap; the normal points from b to a.</summary>
-        static bool Overlap(Shape a, Shape b, out Vector2 normal, out float depth)
+        static bool Overlap(Shape a, Shape b, out Vector2 normal, out float depth, float margin = 0f)
         {
             if (a.box && !b.box)
             {
-                bool hit = Overlap(b, a, out normal, out depth);
+                bool hit = Overlap(b, a, out normal, out depth, margin);
                 normal = normal * -1f;
                 return hit;
             }
@@ -205,7 +233,7 @@ namespace UnityEngine
                 float dist = d.magnitude;
                 depth = a.radius + b.radius - dist;
                 normal = dist > 0f ? d * (1f / dist) : new Vector2(0f, 1f);
-                return depth > 0f;
+                return depth > -margin;
             }
             if (a.box && b.box)
             {
@@ -214,7 +242,7 @@ namespace UnityEngine
                 bool alongY = oy < ox;
                 depth = alongY ? oy : ox;
                 normal = alongY ? new Vector2(0f, d.y < 0f ? -1f : 1f) : new Vector2(d.x < 0f ? -1f : 1f, 0f);
-                return ox > 0f && oy > 0f;
+                return ox > -margin && oy > -margin;
             }
             // a circle, b box
             Vector2 min = b.centre - b.half, max = b.centre + b.half, c = a.centre;
@@ -225,7 +253,7 @@ namespace UnityEngine
             {
                 depth = a.radius - gapLength;
                 normal = gap * (1f / gapLength);
-                return depth > 0f;
+                return depth > -margin;
             }
             // the centre is inside the box: out through the nearest face
             float left = c.x - min.x, right = max.x - c.x, down = c.y - min.y, up = max.y - c.y;
