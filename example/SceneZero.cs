@@ -85,7 +85,7 @@ public static class SceneZero
         dm.ftue_langSetting = true;
         gc.firstType01 = gc.firstType11 = gc.firstType12 = gc.firstType13 = gc.firstType99 = true;
         dm.scRankingEntry = new List<PlayerBestRecordData> { Entry("Ann", 3000, 0f), Entry("Ben", 2000, 0f), Entry("Cid", 1000, 0f) };
-        dm.hcRankingEntry = new List<PlayerBestRecordData> { Entry("Dee", 0, 5f), Entry("Eli", 0, 10f), Entry("Fay", 0, 15f) };
+        dm.hcRankingEntry = new List<PlayerBestRecordData> { Entry("Dee", 0, 4f), Entry("Eli", 0, 8f), Entry("Fay", 0, 12f) };
         dm.icRankingEntry = new List<PlayerBestRecordData>();
         dm.itemList = new[] { ItemButton() };
         dm.itemPossessedQty = new[] { 5 };
