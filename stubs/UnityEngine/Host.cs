@@ -39,7 +39,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Object.FindObjectsOfType<MonoBehaviour>()) mb.WakeIfActive();
         }
 
-        /// <summary>One frame of 1/60 s: physics, Start, Update, coroutines, then the frame's
+        /// <summary>One frame of 1/60 s: Start, physics, Update, coroutines, then the frame's
         /// destroys and a scene load that was asked for.</summary>
         public static void Frame()
         {
@@ -49,7 +49,7 @@ namespace UnityEngine
 
             foreach (MonoBehaviour mb in Live().Where(mb => !mb.started).ToList())
             {
-                if (!Alive(mb) || mb.started) continue;
+                if (!Alive(mb)) continue;
                 mb.started = true;
                 mb.Send("Start");
             }

@@ -150,12 +150,12 @@ namespace UnityEngine
                 rb.transform.position += (Vector3)(rb.velocity * dt);
 
             Shape[] shapes = Shapes(solid);
-            int[][] sameBody = solid.Select(x => Enumerable.Range(0, solid.Count).Where(k => x.rb != null && solid[k].rb == x.rb).ToArray()).ToArray();
+            ILookup<Rigidbody2D, int> byBody = Enumerable.Range(0, solid.Count).Where(k => solid[k].rb != null).ToLookup(k => solid[k].rb);
             ForEachOverlap(solid, shapes, (i, j, normal, depth) =>
             {
                 float part = Math.Max(depth - slop, 0f) * pushPart * (solid[i].rb != null && solid[j].rb != null ? 0.5f : 1f);
-                Move(i, normal * part, solid, shapes, sameBody);
-                Move(j, normal * -part, solid, shapes, sameBody);
+                Move(i, normal * part, solid, shapes, byBody);
+                Move(j, normal * -part, solid, shapes, byBody);
             });
 
             var now = new HashSet<(Collider2D, Collider2D)>();
@@ -211,11 +211,11 @@ namespace UnityEngine
         static float Reach(Shape s) => s.box ? s.half.x : s.radius;
         static float Left(Shape s) => s.centre.x - Reach(s);
 
-        static void Move(int index, Vector2 move, List<(Collider2D c, Rigidbody2D rb)> solid, Shape[] shapes, int[][] sameBody)
+        static void Move(int index, Vector2 move, List<(Collider2D c, Rigidbody2D rb)> solid, Shape[] shapes, ILookup<Rigidbody2D, int> byBody)
         {
             if (solid[index].rb == null) return;
             solid[index].rb.transform.position += (Vector3)move;
-            foreach (int k in sameBody[index]) shapes[k].centre += move;
+            foreach (int k in byBody[solid[index].rb]) shapes[k].centre += move;
         }
 
         /// <summary>Whether two shapes overlap; the normal points from b to a.</summary>
