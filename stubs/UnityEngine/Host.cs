@@ -47,12 +47,15 @@ namespace UnityEngine
             Time.deltaTime = Time.timeScale / 60f;
             Time.time += Time.deltaTime;
 
-            foreach (MonoBehaviour mb in Live().Where(mb => !mb.started).ToList())
-            {
-                if (!Alive(mb)) continue;
-                mb.started = true;
-                mb.Send("Start");
-            }
+            // What a Start creates is started in the same pass, before this frame's Update.
+            List<MonoBehaviour> starting;
+            while ((starting = Live().Where(mb => !mb.started && Alive(mb)).ToList()).Count > 0)
+                foreach (MonoBehaviour mb in starting)
+                {
+                    if (!Alive(mb)) continue;
+                    mb.started = true;
+                    mb.Send("Start");
+                }
             Physics2D.Step();
             foreach (MonoBehaviour mb in Live().ToList())
                 if (Alive(mb) && mb.started) mb.Send("Update");
