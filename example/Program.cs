@@ -2,7 +2,9 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Fungus;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.UI;
 
 /// <summary>
@@ -86,8 +88,9 @@ public static class Program
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>Prints the active texts, labels, input fields and sliders as "path: value", then
-    /// each active sprite with its position and scale.</summary>
+    /// <summary>Prints the active texts, labels, input fields and sliders as "path: value", the
+    /// flowcharts' variables, the playing audio sources and the mixers' parameters, then each active
+    /// sprite and particle system with its position and scale.</summary>
     static void Show()
     {
         foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component>())
@@ -96,11 +99,20 @@ public static class Program
                 : c is Slider s ? s.value.ToString("0.##", CultureInfo.InvariantCulture) : null;
             if (value != null && ((Behaviour)c).enabled) Console.WriteLine(Path(c.transform) + ": " + value);
         }
-        foreach (SpriteRenderer sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
+        foreach (Flowchart flowchart in UnityEngine.Object.FindObjectsOfType<Flowchart>())
+            foreach (var variable in flowchart.variables)
+                Console.WriteLine(flowchart.name + "." + variable.Key + ": " + Convert.ToString(variable.Value, CultureInfo.InvariantCulture));
+        AudioSource[] sources = UnityEngine.Object.FindObjectsOfType<AudioSource>();
+        foreach (AudioSource source in sources.Where(s => s.isPlaying))
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "♪ {0} volume {1:0.00}", source.clip.name, source.volume));
+        foreach (AudioMixer mixer in sources.Select(s => s.outputAudioMixerGroup?.audioMixer).Where(m => m != null).Distinct())
+            foreach (var parameter in mixer.parameters)
+                Console.WriteLine(mixer.name + "." + parameter.Key + ": " + parameter.Value.ToString("0.##", CultureInfo.InvariantCulture));
+        foreach (Component shown in UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c is SpriteRenderer || c is ParticleSystem))
         {
-            Vector3 p = sprite.transform.position;
+            Vector3 p = shown.transform.position;
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.00}, {2:0.00}) scale {3:0.00}",
-                sprite.gameObject.name, p.x, p.y, sprite.transform.lossyScale.x));
+                shown.gameObject.name, p.x, p.y, shown.transform.lossyScale.x));
         }
     }
 

@@ -63,8 +63,8 @@ public static class SceneZero
         gc.pauseMenu = Make("Pause Menu", ui, false);
         ac.musicSliderInPause = Bar("Music", gc.pauseMenu, 0f, 10f, 8f);
         ac.sfxSliderInPause = Bar("SFX", gc.pauseMenu, 0f, 10f, 8f);
-        gc.quitConfirmPanel = Make("Quit Confirm", gc.pauseMenu, false);
-        gc.halfBlackScreen = Make("Half Black Screen", ui, false);
+        gc.quitConfirmPanel = Panel("Quit Confirm", gc.pauseMenu, false);
+        gc.halfBlackScreen = Panel("Half Black Screen", ui, false);
         gc.reportPanel = Make("Report Panel", ui, false);
         dm.deltaHeightText = Label("Delta Height", gc.reportPanel);
         dm.totalHeightText = Label("Total Height", gc.reportPanel);
@@ -165,7 +165,7 @@ public static class SceneZero
         menu.currLangNameText = Label("Language", canvas);
         menu.musicSliderInTitle = Bar("Music", canvas, 0f, 10f, 8f);
         menu.sfxSliderInTitle = Bar("SFX", canvas, 0f, 10f, 8f);
-        menu.freshConfirmPanel = Make("Fresh Start Confirm", canvas);
+        menu.freshConfirmPanel = Panel("Fresh Start Confirm", canvas);
         menu.storyTopScoreText = Label("Top Score", canvas);
         GameObject scores = Make("Score Ranking", canvas), heights = Make("Height Ranking", canvas);
         menu.scRankingNameText = Enumerable.Range(1, 3).Select(i => Label("Name " + i, scores)).ToArray();
@@ -243,14 +243,21 @@ public static class SceneZero
 
     static GameObject Reminder(string name, GameObject parent)
     {
-        GameObject reminder = Make(name, parent, false);
+        GameObject reminder = Panel(name, parent, false);
         reminder.transform.localScale = Vector3.zero;
         GeneralTransition gt = reminder.AddComponent<GeneralTransition>();
         gt.scaleB = Vector3.one;
         gt.durationResizeToB = gt.durationResizeToA = 0.3f;
         gt.disableOnceResizeToA = true;
-        Label("Text", reminder).text = name;
         return reminder;
+    }
+
+    /// <summary>A panel with a Text child holding its name, so that show lists it while it is active.</summary>
+    static GameObject Panel(string name, GameObject parent, bool active = true)
+    {
+        GameObject panel = Make(name, parent, active);
+        Label("Text", panel).text = name;
+        return panel;
     }
 
     static GameObject Make(string name, GameObject parent, bool active = true)

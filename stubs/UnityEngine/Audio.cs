@@ -67,7 +67,8 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        /// <summary>The parameters by name (stand-in only: the host's show prints them).</summary>
+        public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 
         public bool SetFloat(string name, float value)
         {

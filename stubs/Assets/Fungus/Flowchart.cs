@@ -7,7 +7,8 @@ namespace Fungus
 {
     public class Flowchart : MonoBehaviour
     {
-        readonly Dictionary<string, object> variables = new Dictionary<string, object>();
+        /// <summary>The variables by name (stand-in only: the host's show prints them).</summary>
+        public readonly Dictionary<string, object> variables = new Dictionary<string, object>();
 
         /// <summary>The names of the blocks asked for, in order.</summary>
         public readonly List<string> executedBlocks = new List<string>();
