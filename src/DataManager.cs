@@ -156,14 +156,19 @@ public class DataManager : MonoBehaviour
         if (isDeduction) 
         {
             AdjustFund(-newFundAbs);
-            // AdjustFund already plays a sound for a nonzero change, so a nonzero amount here
-            // plays the fund sound twice; a zero amount plays it only here.
-            AudioControl.aControl.PlayFundOut(); 
+            // AdjustFund already plays a sound for a nonzero change; a zero amount plays it here.
+            if (newFundAbs == 0)
+            {
+                AudioControl.aControl.PlayFundOut(); 
+            }
         } 
         else 
         {
             AdjustFund(newFundAbs);
-            AudioControl.aControl.PlayFundIn(); 
+            if (newFundAbs == 0)
+            {
+                AudioControl.aControl.PlayFundIn(); 
+            }
         }
     }
 
@@ -327,8 +332,8 @@ public class DataManager : MonoBehaviour
     public void RefillItemsTemp()
     {
         ClearEquippedItems();
-        // Each EquipItem takes one from the owned count, so with fewer than five owned some of
-        // these calls add nothing.
+        // Each EquipItem takes one from the owned count, so five are owned first and again after.
+        itemPossessedQty[0] = 5;
         EquipItem(0);
         EquipItem(0);
         EquipItem(0);
@@ -442,9 +447,16 @@ public class DataManager : MonoBehaviour
             bf.Binder = new SaveDataBinder();
             FileStream file = File.Open(Application.persistentDataPath + '/' + saveFileName, FileMode.Open);
 
-            //Reads data
-            PlayerData data = (PlayerData)bf.Deserialize(file);
-            file.Close();
+            //Reads data; the file is closed even when reading fails
+            PlayerData data;
+            try
+            {
+                data = (PlayerData)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
             //Serializable Types
             GameplayControl.gpControl.firstType01 = data.firstType01;

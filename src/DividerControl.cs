@@ -24,9 +24,9 @@ public class DividerControl : MonoBehaviour
         {
             Vector3 currPos = gameObject.transform.position;
 
-            // Moving upward means it has bounced off what it landed on; it is set back to the
-            // lowest height seen.
-            if(currPos.y > previousPosY)
+            // Not moving lower while time runs means it has landed, or bounced off what it landed
+            // on; it is set back to the lowest height seen.
+            if(currPos.y >= previousPosY && Time.deltaTime > 0f)
             {
                 gameObject.transform.position = new Vector3(gameObject.transform.position.x, previousPosY, gameObject.transform.position.z);
                 gameObject.transform.parent = GameplayControl.gpControl.pitGt.transform;

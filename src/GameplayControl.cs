@@ -215,12 +215,10 @@ public class GameplayControl : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0))
             {
-                // A press after an unfinished drag drops the old selection first. The outline
-                // components left on those circles are not removed here.
+                // A press after an unfinished drag ends it first: its outlines and line go.
                 if (selectedMatchable.Count > 0)
                 {
-                    selectedMatchable.Clear();
-                    currSelectedTypeCode = -1;
+                    EndDragging();
                 }
 
                 RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);

@@ -69,9 +69,14 @@ public class MatchableControl : MonoBehaviour
     /// </summary>
     IEnumerator DelayedDestroyShrinkPar()
     {
-        yield return new WaitForSeconds(currScalePar.main.startLifetime.constant);
-        Destroy(currScalePar);
-        currScalePar = null;
+        // A new scale may replace currScalePar during the wait; only this scale's particle goes.
+        ParticleSystem shrinkPar = currScalePar;
+        yield return new WaitForSeconds(shrinkPar.main.startLifetime.constant);
+        Destroy(shrinkPar);
+        if (currScalePar == shrinkPar)
+        {
+            currScalePar = null;
+        }
     }
 
     //AFTER TARGET SHAPE DISPATCH
@@ -136,6 +141,7 @@ public class MatchableControl : MonoBehaviour
         switch (typeCode)
         {
             case 1:
+                spPrefab = GameplayControl.gpControl.shrinkParPrefab[0];
                 break;
             case 11:
                 spPrefab = GameplayControl.gpControl.shrinkParPrefab[1];

@@ -127,6 +127,18 @@ public class ChainRuleTests : JobTest
 
         Run("down " + At(big));
         Assert.False(Gp.isDragging);
+        Run("up " + At(big));
+
+        MatchableControl c = Put(12, 3f), d = Put(12, 4f);
+        Frames(5);
+        Drag(new[] { c, d });
+        Run("wait 5.1");
+        MatchableControl e = Put(12, 3.6f, 0.6f);
+        Frames(2);
+        Drag(new[] { c, e });
+        Run("wait 5.1");
+        Assert.Equal(0.36f, c.transform.localScale.x, 3);
+        Assert.True(c.isTooSmall);
     }
 
     [Fact]

@@ -202,6 +202,7 @@ public class RoundTests : JobTest
     public void ItemsEquipUnequipAndShakeThePit()
     {
         Call("GeneralManager.SetCurrGS GameplaySC");
+        for (int i = 0; i < 5; i++) Call("DataManager.EquipItem 0");
         Call("DataManager.RefillItemsTemp");
         Assert.Equal(5, Gm.itemPanel.GetComponentsInChildren<Button>().Length);
         Call("DataManager.ClearEquippedItems");
