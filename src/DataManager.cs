@@ -195,7 +195,7 @@ public class DataManager : MonoBehaviour
         // Satisfaction stays within 0 to 100, then is rounded to two decimals to match the "0.00"
         // display, e.g. 99.5 + 1.237 clamps to 100.00.
         currSatisfaction = Mathf.Clamp(currSatisfaction, 0f, 100f);
-        currSatisfaction = (float)(Math.Round((double)currSatisfaction, 2));
+        currSatisfaction = (float)Math.Round(currSatisfaction, 2);
         UpdateProposalValueText();
 
         // A zero change plays no sound.

@@ -97,7 +97,7 @@ public class GeneralTransition : MonoBehaviour
 				thisCanvasGroup = GetComponent<CanvasGroup>();
 				if (thisCanvasGroup == null)
 				{
-					thisCanvasGroup = this.gameObject.AddComponent<CanvasGroup>() as CanvasGroup;
+					thisCanvasGroup = this.gameObject.AddComponent<CanvasGroup>();
 				}
 			}
 		}
@@ -108,7 +108,7 @@ public class GeneralTransition : MonoBehaviour
 				thisSpriteRenderer = GetComponent<SpriteRenderer>();
 				if (thisSpriteRenderer == null)
 				{
-					thisSpriteRenderer = this.gameObject.AddComponent<SpriteRenderer>() as SpriteRenderer;
+					thisSpriteRenderer = this.gameObject.AddComponent<SpriteRenderer>();
 				}
 			}
 		}
@@ -118,7 +118,7 @@ public class GeneralTransition : MonoBehaviour
 			thisTransform = GetComponent<Transform>();
 			if (thisTransform == null)
 			{
-				thisTransform = this.gameObject.AddComponent<Transform>() as Transform;
+				thisTransform = this.gameObject.AddComponent<Transform>();
 			}
 		}
 	}

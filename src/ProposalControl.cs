@@ -473,7 +473,7 @@ public class ProposalControl : MonoBehaviour
                 resultSatfDelta = -0.01f;
             }
 
-            resultSatfDelta = (float)(System.Math.Round((double)resultSatfDelta, 2));
+            resultSatfDelta = (float)System.Math.Round(resultSatfDelta, 2);
         }
 
         GeneralManager.gManager.fc_mainStory.SetFloatVariable("satfDelta", resultSatfDelta);
