@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
-using CanvasFlow;
+using P7.CanvasFlow;
 using UnityEngine.UI;
 
 /// <summary>

@@ -16,6 +16,3 @@ namespace P7.CanvasFlow
         }
     }
 }
-
-// The asset's other namespace, which DataManager names.
-namespace CanvasFlow { }
