@@ -14,14 +14,14 @@ public class MultiLanguageExample : MonoBehaviour {
 
     void Start() {
         //Test of translation in Spanish
-        Translator Translator = TranslationEngine.Instance.Trans.Clone();
+        Translator translator = TranslationEngine.Instance.Trans.Clone();
         // A lookup returns text from whichever dictionary was last loaded on this translator.
-        Translator.LoadDictionary("es-AR");
-        welcomeEs.text = Translator["welcome"];
+        translator.LoadDictionary("es-AR");
+        welcomeEs.text = translator["welcome"];
 
         //Test of translation in English
-        Translator.LoadDictionary("en-US");
-        welcomeEn.text = Translator["welcome"];
+        translator.LoadDictionary("en-US");
+        welcomeEn.text = translator["welcome"];
     }
 
 }
