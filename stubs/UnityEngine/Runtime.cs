@@ -29,7 +29,6 @@ namespace UnityEngine
         IPhonePlayer,
         Android,
         LinuxPlayer,
-        LinuxEditor,
         WebGLPlayer,
     }
 
